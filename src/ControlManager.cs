@@ -200,6 +200,6 @@ public class ControlManager : MonoBehaviour
 
     public enum TouchControlStyle
     {
-        Drag, Split
+        Drag, Split, Default = Drag
     }
 }
