@@ -76,12 +76,13 @@ public class Cluster
     }
 
     /// <summary>
-    /// Refreshes origin's neighbours but returns an empty cluster.
+    /// Refreshes origin's neighbours, then fills the cluster from it as GetCluster does.
     /// </summary>
     public static Cluster CreateClusterFromOrigin(Circle origin)
     {
         Cluster cluster = new Cluster();
         origin.UpdateChildren();
+        GetClusterRecursive(origin, cluster);
 
         return cluster;
     }

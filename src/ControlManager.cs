@@ -27,8 +27,11 @@ public class ControlManager : MonoBehaviour
         if (PlayerInfo.IsPaused || Circle.Pivot == null)
             return;
 
-        // Only touch is read here; the keyboard path is never called from Update.
-        InputTouch();
+        // The keyboard turns the pivot while no finger touches the screen.
+        if (Input.touchCount > 0)
+            InputTouch();
+        else
+            InputKeyboard();
     }
 
     //Physics time update

@@ -32,7 +32,7 @@ public class LeaderboardUI : MonoBehaviour
 
         loadingText.text = "Loading Scores";
 
-        SocialManager.Instance.GetLeaderboardData("YOUR_LEADERBOARD_ID", scope, CreateLeaderboard);
+        SocialManager.Instance.GetLeaderboardData(SocialManager.LEADERBOARD_ID_0, scope, CreateLeaderboard);
     }
 
     /// <summary>
