@@ -11,8 +11,7 @@ namespace GooglePlayGames.BasicApi
 {
     public enum Gravity
     {
-        TOP,
-        BOTTOM
+        TOP
     }
 
     public enum LeaderboardStart

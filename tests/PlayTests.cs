@@ -349,6 +349,9 @@ public class PlayTests
         Assert.Equal("track2", scene.sound.musicSource.clip.name);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ObscuredPrefs.txt")));
         Social.LoadAchievements(achievements => Assert.Equal("achievement_first_points", achievements.Single().id));
+        long reported = 0;
+        SocialManager.Instance.GetLeaderboardData(SocialManager.LEADERBOARD_ID_0, SocialManager.PlayerScope.Global, (scores, profiles) => reported = scores[0].value);
+        Assert.Equal(7, reported);
 
         Assert.False(scene.gameplayPane.IsShowing);
         scene.Run(0.6f);
