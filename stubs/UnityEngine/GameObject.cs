@@ -257,9 +257,7 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            Quaternion q = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
-            float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-            localRot = new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+            localRot = Quaternion.Normalize(localRot * Quaternion.Euler(xAngle, yAngle, zAngle));
         }
 
         /// <summary>
