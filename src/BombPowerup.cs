@@ -9,9 +9,9 @@ public class BombPowerup : Powerup
     private bool isActive;
 
     /// <summary>
-    /// The name differs from Unity's OnEnable, so this is never invoked by the engine.
+    /// The overlay follows isActive whenever the bomb is enabled.
     /// </summary>
-    private void OnEnabled()
+    private void OnEnable()
     {
         isActiveOverlayImage.gameObject.SetActive(isActive);
     }
@@ -51,9 +51,9 @@ public class BombPowerup : Powerup
             yield return new WaitForSeconds(1f / circleList.Length);
         }
 
-        // Min with 0 makes the exponent at most 0, so the factor is 1 for two or more circles and
-        // the score equals the count.
-        var score = circleList.Length * (int)Mathf.Pow(2, Mathf.Min(circleList.Length - 2, 0));
+        // Max with 0 keeps the exponent at least 0, so one circle scores 1 and each circle past two
+        // doubles the factor.
+        var score = circleList.Length * (int)Mathf.Pow(2, Mathf.Max(circleList.Length - 2, 0));
         LevelManager.Instance.AddPoints(score);
 
         // Unsubscribed so the bomb fires only once per purchase.

@@ -195,6 +195,7 @@ public class Circle : MonoBehaviour
                 }
 
                 Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, SettingManager.ONSTRAND_EXPLOSION_RADIUS);
+                var blastMultiplier = Mathf.Min(this.pointMultiplier * 2, SettingManager.MAX_COMBO_MULTIPLIER);
 
                 for (int i = 0; i < cols.Length; i++)
                 {
@@ -203,7 +204,7 @@ public class Circle : MonoBehaviour
 
                     // Circles hit by the blast carry a doubled multiplier, capped, so a chain
                     // reaction scores more.
-                    child.pointMultiplier = Mathf.Min(this.pointMultiplier * 2, SettingManager.MAX_COMBO_MULTIPLIER);
+                    child.pointMultiplier = blastMultiplier;
                 }
             }
             else

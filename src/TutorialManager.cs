@@ -84,6 +84,7 @@ public class TutorialManager : MonoBehaviour
 
             var paneToShow = panes[activePane++];
             paneToShow.Show();
+            tutorialTimer = 0f;
         }
         else
         {
@@ -98,8 +99,7 @@ public class TutorialManager : MonoBehaviour
     {
         if (!tutorialActive) return;
 
-        // The timer is never reset between pages, so after the first second every tap advances
-        // immediately.
+        // Counts the time since the page was shown; SetNextPane sets it back to 0.
         tutorialTimer += Time.deltaTime * 1f;
 
         if (Input.GetMouseButtonDown(0) && IsAnyPaneShowing() && SufficientTimeHasPassed)

@@ -40,6 +40,14 @@ public class PlayTests
         scene.Run(0.1f);
         Assert.True(scene.tutorial.panes[1].IsShowing);
 
+        // Every page waits its second, not only the first.
+        scene.Run(1f);
+        Input.PressMouseButton(0);
+        scene.Run(0.1f);
+        Input.PressMouseButton(0);
+        scene.Run(0.1f);
+        Assert.True(scene.tutorial.panes[2].IsShowing);
+
         scene.TapThroughTutorial();
         Assert.Equal(GameState.Playing, PlayerInfo.GameState);
         Assert.True(PlayerInfo.TutorialReviewed);
@@ -59,6 +67,8 @@ public class PlayTests
 
         scene.level.ForceLaunchTutorial();
         Assert.Equal(new string[] { null, null }, Advertisement.ShownPlacements);
+        Input.PressMouseButton(0);
+        scene.Run(0.1f);
         Assert.True(scene.tutorial.panes[1].IsShowing);
         Assert.False(PlayerInfo.TutorialReviewed);
     }
@@ -144,9 +154,13 @@ public class PlayTests
         Circle cutOff = Game.Release(Green, 0f, 4f);
         Vector3 cameraCenter = scene.mainCamera.transform.position;
 
-        // From the side, so that it lands on the middle red.
-        Game.Release(Red, 4f * Mathf.Sin(0.49f), 4f * Mathf.Cos(0.49f));
+        // From the side, so that it lands on the middle red; the yellow comes after it in the
+        // scene and is still in the air when the blast hits it.
+        Circle formsStrand = Game.Spawn(Red, 4f * Mathf.Sin(0.49f), 4f * Mathf.Cos(0.49f));
+        Circle late = Game.Spawn(Yellow, 0f, -7f);
+        for (int i = 0; i < 400 && formsStrand.IsDynamic; i++) Engine.Step(GameScene.FrameTime);
         Assert.Equal(new[] { "3 Red" }, strands);
+        Assert.Equal(2, Multiplier(late));
         Assert.Equal(3, (int)PlayerInfo.CurrentScore);
         Assert.Equal("explode", scene.sound.effectSource.OneShots.Last().name);
         Assert.NotNull(GameObject.Find("ExplosionRed(Clone)"));
@@ -221,8 +235,9 @@ public class PlayTests
     {
         GameScene scene = Game.Round();
         Circle.CircleColor color = Circle.Pivot.Color == Red ? Blue : Red;
-        Circle[] others = { Game.Release(color, 0f, -4f), Game.Release(color, 0f, -4f) };
+        Circle other = Game.Release(color, 0f, -4f);
         Assert.False(scene.bomb.button.interactable);
+        Assert.False(scene.bomb.isActiveOverlayImage.gameObject.activeSelf);
 
         scene.level.AddPoints(100);
         scene.Run(0.1f);
@@ -234,8 +249,8 @@ public class PlayTests
         for (int i = 0; i < 3; i++) Game.Release(color, 0f, 4f);
         Assert.True(PlayerInfo.IsPaused);
         scene.Run(1.5f);
-        Assert.True(others.All(c => c == null));
-        Assert.Equal(100 + 3 + 2, (int)PlayerInfo.CurrentScore);
+        Assert.True(other == null);
+        Assert.Equal(100 + 3 + 1, (int)PlayerInfo.CurrentScore);
         Assert.False(scene.bomb.isActiveOverlayImage.gameObject.activeSelf);
         Assert.False(PlayerInfo.IsPaused);
     }

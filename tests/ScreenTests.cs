@@ -159,6 +159,12 @@ public class ScreenTests
         Assert.Equal(1f, group.alpha);
         scene.pausePane.HideFast();
         Assert.Equal(0f, group.alpha);
+
+        // A later Hide cancels a delayed Show that has not happened yet.
+        UIPaneManager.Show("pause", 0.5f);
+        UIPaneManager.Hide("pause");
+        scene.Run(0.6f);
+        Assert.False(scene.pausePane.IsShowing);
     }
 
     [Fact]

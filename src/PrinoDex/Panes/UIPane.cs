@@ -17,6 +17,7 @@ namespace PrinoDex.Panes
 
 		private CanvasGroup canvasGroup;
 		private Coroutine fadeRoutine;
+		private Coroutine delayedShow;
 
 		public bool IsShowing
 		{
@@ -50,6 +51,16 @@ namespace PrinoDex.Panes
 			fadeRoutine = StartCoroutine(Fade(1f));
 		}
 
+		/// <summary>
+		/// Waits on the pane's own object, so the delay runs on the frame clock; a later call of any
+		/// Show or Hide cancels it.
+		/// </summary>
+		public void Show(float delay)
+		{
+			CancelDelayedShow();
+			delayedShow = StartCoroutine(ShowAfter(delay));
+		}
+
 		public void Hide()
 		{
 			SetShowing(false);
@@ -73,6 +84,8 @@ namespace PrinoDex.Panes
 		/// </summary>
 		private void SetShowing(bool state)
 		{
+			CancelDelayedShow();
+
 			if(fadeRoutine != null)
 			{
 				StopCoroutine(fadeRoutine);
@@ -82,6 +95,22 @@ namespace PrinoDex.Panes
 			isShowing = state;
 			Group.interactable = state;
 			Group.blocksRaycasts = state;
+		}
+
+		private void CancelDelayedShow()
+		{
+			if(delayedShow != null)
+			{
+				StopCoroutine(delayedShow);
+				delayedShow = null;
+			}
+		}
+
+		private IEnumerator ShowAfter(float delay)
+		{
+			yield return new WaitForSeconds(delay);
+			delayedShow = null;
+			Show();
 		}
 
 		private IEnumerator Fade(float alpha)

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using UnityEngine;
 
@@ -14,13 +13,9 @@ namespace PrinoDex.Panes
 			GetPane(name).Show();
 		}
 
-		/// <summary>
-		/// The pane waits on its own object, so the delay runs on the frame clock.
-		/// </summary>
 		public static void Show(string name, float delay)
 		{
-			UIPane pane = GetPane(name);
-			pane.StartCoroutine(ShowAfter(pane, delay));
+			GetPane(name).Show(delay);
 		}
 
 		public static void Hide(string name)
@@ -31,12 +26,6 @@ namespace PrinoDex.Panes
 		private static UIPane GetPane(string name)
 		{
 			return Object.FindObjectsOfType<UIPane>().First(p => p.name == name);
-		}
-
-		private static IEnumerator ShowAfter(UIPane pane, float delay)
-		{
-			yield return new WaitForSeconds(delay);
-			pane.Show();
 		}
 	}
 }
