@@ -41,7 +41,7 @@ public class AchievementElement : MonoBehaviour
 
         if (description != null)
         {
-            descriptionText.text = description.hidden ? "Details Hidden" : description.unachievedDescription;
+            descriptionText.text = description.hidden ? "Details Hidden" : achieve.completed ? description.achievedDescription : description.unachievedDescription;
         }
 
         if (pointText != null)

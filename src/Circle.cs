@@ -200,6 +200,7 @@ public class Circle : MonoBehaviour
                 for (int i = 0; i < cols.Length; i++)
                 {
                     var child = cols[i].GetComponent<Circle>();
+                    if (child == null) continue;
                     child.Body.AddForceAtPosition((cols[i].transform.position - transform.position).normalized * SettingManager.ONSTRAND_EXPLOSION_POWER, this.transform.position);
 
                     // Circles hit by the blast carry a doubled multiplier, capped, so a chain
@@ -275,6 +276,10 @@ public class Circle : MonoBehaviour
         if (isDynamic)
         {
             transform.SetParent(null);
+            for (int i = 0; i < children.Count; i++)
+            {
+                children[i].children.Remove(this);
+            }
             children.Clear();
         }
     }

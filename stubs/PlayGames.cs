@@ -258,6 +258,7 @@ namespace GooglePlayGames
 
             public string id { get; private set; }
             public string title { get { return id; } }
+            public string achievedDescription { get { return "Unlocked " + id; } }
             public string unachievedDescription { get { return "Unlock " + id; } }
             public bool hidden { get { return false; } }
             public int points { get { return 0; } }

@@ -34,6 +34,7 @@ namespace UnityEngine.SocialPlatforms
     {
         string id { get; }
         string title { get; }
+        string achievedDescription { get; }
         string unachievedDescription { get; }
         bool hidden { get; }
         int points { get; }

@@ -158,6 +158,8 @@ public class PlayTests
         // scene and is still in the air when the blast hits it.
         Circle formsStrand = Game.Spawn(Red, 4f * Mathf.Sin(0.49f), 4f * Mathf.Cos(0.49f));
         Circle late = Game.Spawn(Yellow, 0f, -7f);
+        // A collider that is not a circle, such as a wall, inside the blast.
+        new GameObject("Wall").AddComponent<CircleCollider2D>().transform.position = new Vector3(-2f, 2f, 0f);
         for (int i = 0; i < 400 && formsStrand.IsDynamic; i++) Engine.Step(GameScene.FrameTime);
         Assert.Equal(new[] { "3 Red" }, strands);
         Assert.Equal(2, Multiplier(late));
@@ -260,17 +262,23 @@ public class PlayTests
     {
         GameScene scene = Game.Round();
         Circle[] circles = { Game.Release(Blue, 0f, 4f), Game.Release(Green, 0f, -4f) };
+        Circle beyond = Game.Release(Yellow, 0f, 4f);
         GameScene.Click(scene.shuffle.button);
         Assert.False(circles[0].IsDynamic);
 
         scene.level.AddPoints(100);
         scene.Run(0.1f);
+        // The yellow on the blue is left beyond a smaller play area, and floats once the blue is thrown.
+        scene.level.playAreaSize = 0.8f;
         GameScene.Click(scene.shuffle.button);
         foreach (Circle circle in circles)
         {
             Assert.True(circle.IsDynamic);
             Assert.InRange(circle.transform.position.magnitude, scene.level.playAreaSize, scene.level.playAreaSize + 2f);
         }
+        Engine.Step(GameScene.FrameTime);
+        Assert.True(beyond.IsDynamic);
+        Assert.False(PlayerInfo.IsPaused);
     }
 
     [Fact]

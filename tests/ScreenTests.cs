@@ -93,6 +93,13 @@ public class ScreenTests
         {
             GameScene scene = Game.Load();
             Assert.Equal("Jugar", scene.playButton.GetComponentInChildren<Text>().text);
+
+            // With no pack for the device or the saved language, the selected one stays.
+            Application.systemLanguage = SystemLanguage.French;
+            PlayerInfo.Langauge = SystemLanguage.French;
+            PlayerInfo.Save();
+            Game.Load(s => GameScene.Set(s.localization, "selectedLanguage", SystemLanguage.Spanish), Application.persistentDataPath);
+            Assert.Equal("Jugar", Localization.GetText("menu.play"));
         }
         finally
         {

@@ -156,7 +156,7 @@ public class ServiceTests
         Assert.Equal(new[] { "achievement_first_points", "achievement_five_games" }, elements.Select(e => e.titleText.text));
         Assert.All(elements, e =>
         {
-            Assert.Equal("Unlock " + e.titleText.text, e.descriptionText.text);
+            Assert.Equal("Unlocked " + e.titleText.text, e.descriptionText.text);
             Assert.Equal("0", e.pointText.text);
             Assert.NotNull(e.badgeImage.sprite);
             Assert.False(e.lockedOverlay.activeSelf);
@@ -169,6 +169,7 @@ public class ServiceTests
         public double percentCompleted { get { return 0; } }
         public bool completed { get { return false; } }
         public string title { get { return "Goal"; } }
+        public string achievedDescription { get { return "Done"; } }
         public string unachievedDescription { get { return "Do it"; } }
         public bool hidden { get { return true; } }
         public int points { get { return 1500; } }

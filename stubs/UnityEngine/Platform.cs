@@ -19,6 +19,7 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English = 10,
+        French = 14,
         Spanish = 34,
     }
 

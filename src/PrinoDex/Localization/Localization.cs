@@ -55,6 +55,7 @@ namespace PrinoDex.Localization
 		void Awake() 
 		{
 			instance = this;
+			selectedPackIndex = GetPackIndex(selectedLanguage);
 		}
 
         void Start()
