@@ -54,8 +54,7 @@ public class PlayerInfo {
         TutorialReviewed = ObscuredPrefs.GetBool(KEY_TUTORIAL_REVIEWED, false);
         InvertControls = ObscuredPrefs.GetBool(KEY_INVERTED_CONTROL, false);
         ContainsAds = ObscuredPrefs.GetBool(KEY_NOADS, true);
-        // The default 10 is cast to SystemLanguage as it stands.
-        Langauge = (SystemLanguage)ObscuredPrefs.GetInt(KEY_LANGUAGE, 10);
+        Langauge = (SystemLanguage)ObscuredPrefs.GetInt(KEY_LANGUAGE, (int)SystemLanguage.English);
 
         TouchStyle = (ControlManager.TouchControlStyle)ObscuredPrefs.GetInt(KEY_TOUCH_STYLE, (int)ControlManager.TouchControlStyle.Default);
         

@@ -14,7 +14,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The value 10 is English, as PlayerInfo's default assumes.
+    /// Numbered as the engine numbers them, since PlayerInfo saves the number.
     /// </summary>
     public enum SystemLanguage
     {
