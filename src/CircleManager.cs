@@ -132,8 +132,7 @@ public class CircleManager : MonoBehaviour
         PlayerInfo.BallsReleased++;
         // A negative index picks a random prefab; the count is raised before the spawn even if it
         // fails.
-        var spawned = Instantiate(circlePrefabs[index < 0 ? Random.Range(0, circlePrefabs.Length) : index]);
-        return spawned;
+        return Instantiate(circlePrefabs[index < 0 ? Random.Range(0, circlePrefabs.Length) : index]);
     }
 
     public void ResetPivotPosition()

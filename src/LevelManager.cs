@@ -226,7 +226,7 @@ public class LevelManager : MonoBehaviour
 
     public void TogglePause()
     {
-        SetPauseState(!(bool)PlayerInfo.IsPaused);
+        SetPauseState(!PlayerInfo.IsPaused);
     }
 
     public void ResetLevel()
@@ -287,7 +287,7 @@ public class LevelManager : MonoBehaviour
         {
             AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = up.GetStatic<AndroidJavaObject>("currentActivity");
-            bool result = activity.Call<bool>("moveTaskToBack", true);
+            activity.Call<bool>("moveTaskToBack", true);
         }
         else
         {

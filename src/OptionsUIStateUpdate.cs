@@ -39,6 +39,6 @@ public class OptionsUIStateUpdate : MonoBehaviour
         ctrlInvButtons.SetState(PlayerInfo.InvertControls);
 
         // The on button stands for the Default touch style; any other style shows the off button.
-        ctrlTypeButtons.SetState((PlayerInfo.TouchStyle == ControlManager.TouchControlStyle.Default) ? true : false);
+        ctrlTypeButtons.SetState(PlayerInfo.TouchStyle == ControlManager.TouchControlStyle.Default);
     }
 }

@@ -23,7 +23,7 @@ public abstract class Powerup : MonoBehaviour
     protected virtual void Update()
     {
         // Progress is points over cost, clamped; e.g. 25 of 50 gives half a bar.
-        powerupPercentage = Mathf.Clamp01((float)(int)PlayerInfo.PowerupPoints / powerupCost);
+        powerupPercentage = Mathf.Clamp01((float)PlayerInfo.PowerupPoints / powerupCost);
         // Eases the fill toward the target instead of jumping.
         progressImage.fillAmount = Mathf.Lerp(progressImage.fillAmount, powerupPercentage, Time.deltaTime * 5f);
 
@@ -33,6 +33,6 @@ public abstract class Powerup : MonoBehaviour
     public virtual void OnClicked()
     {
         // Deducts the cost; subclasses call this after their own setup.
-        PlayerInfo.PowerupPoints = (int)PlayerInfo.PowerupPoints - powerupCost;
+        PlayerInfo.PowerupPoints -= powerupCost;
     }
 }

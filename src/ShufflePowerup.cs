@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ShufflePowerup : Powerup
 {
-    public ShufflePowerup()
-    {
-
-    }
-
     public override void OnClicked()
     {
         // With no points left the click does nothing, and the base click handling is skipped too.
