@@ -18,16 +18,16 @@ public class Cluster
     /// </summary>
     public static List<Cluster> GetAllClusters()
     {
-        var accountedItems = new List<Circle>(CircleManager.CirclesInScene);
+        var unaccountedItems = new List<Circle>(CircleManager.CirclesInScene);
         var clusters = new List<Cluster>();
 
-        while (accountedItems.Count > 0)
+        while (unaccountedItems.Count > 0)
         {
-            var currentItem = accountedItems[0];
+            var currentItem = unaccountedItems[0];
 
             if (currentItem.IsDynamic)
             {
-                accountedItems.Remove(currentItem);
+                unaccountedItems.Remove(currentItem);
                 continue;
             }
 
@@ -35,7 +35,7 @@ public class Cluster
 
             for (int i = 0; i < cluster.items.Count; i++)
             {
-                accountedItems.Remove(cluster.items[i]);
+                unaccountedItems.Remove(cluster.items[i]);
             }
             clusters.Add(cluster);
         }

@@ -164,10 +164,10 @@ public class LevelManager : MonoBehaviour
     {
         PlayerInfo.HasCompletedSecondChance = true;
 
-        ShufflePowerup r = FindObjectOfType<ShufflePowerup>();
-        if (r != null)
+        ShufflePowerup shufflePowerup = FindObjectOfType<ShufflePowerup>();
+        if (shufflePowerup != null)
         {
-            r.Shuffle();
+            shufflePowerup.Shuffle();
         }
 
         UIPaneManager.Show("gameplay", 0.1f);

@@ -22,10 +22,10 @@ public class SimpleSpawner : ItemSpawner
     /// </summary>
     public void Spawn()
     {
-        var circles = CircleManager.Instance.SpawnCircle();
+        var circle = CircleManager.Instance.SpawnCircle();
 
-        CircleManager.CirclesInScene.Add(circles);
-        circles.transform.position = transform.position;
+        CircleManager.CirclesInScene.Add(circle);
+        circle.transform.position = transform.position;
     }
 
     protected override IEnumerator Ticker()
